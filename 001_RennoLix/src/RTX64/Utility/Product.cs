@@ -48,12 +48,10 @@ namespace RennoLix.RTX64.Utility
       IntPtr pIsInstalled = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(bool)));
       IntPtr pFriendlyNameLength = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(int)));
       // Room for 260 chars, counted as 2 bytes each here, 520 bytes in all.
-      IntPtr pFriendlyName = Marshal.AllocHGlobal(260 * Marshal.SizeOf(typeof(char)));
+      IntPtr pFriendlyName = Marshal.AllocHGlobal(260 * sizeof(char));
       try
       {
-        // WriteIntPtr stores 8 bytes on a 64-bit process, while the value is later read back with
-        // ReadInt32.
-        Marshal.WriteIntPtr(pFriendlyNameLength, (IntPtr)260); // pFriendlyNameLength must be set to the size (in chars) of pFriendlyName
+        Marshal.WriteInt32(pFriendlyNameLength, 260); // pFriendlyNameLength must be set to the size (in chars) of pFriendlyName
  
         // Minor version is passed as 0 with ignoreMinorVersion set, so any minor version of the
         // major release matches.
@@ -89,11 +87,11 @@ namespace RennoLix.RTX64.Utility
       friendlyName = "";
  
       IntPtr pFriendlyNameSize = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(int)));
-      IntPtr pFriendlyName = Marshal.AllocHGlobal(260 * Marshal.SizeOf(typeof(char)));
+      IntPtr pFriendlyName = Marshal.AllocHGlobal(260 * sizeof(char));
       try
       {
         // The size is given in characters, 260, not in bytes.
-        Marshal.WriteIntPtr(pFriendlyNameSize, (IntPtr)260); // pFriendlyNameSize must be set to the size (in chars) of pFriendlyName
+        Marshal.WriteInt32(pFriendlyNameSize, 260); // pFriendlyNameSize must be set to the size (in chars) of pFriendlyName
  
         if (!GetNameFromLicenseOption(productCode, options, options.Length, pFriendlyName, pFriendlyNameSize))
           return false;

@@ -42,7 +42,7 @@ namespace RennoLix.RTX64.Utility
       [DataMember]
       public int SessionId = Process.GetCurrentProcess().SessionId;
       [DataMember]
-      public string UserId = WindowsIdentity.GetCurrent().User?.ToString();
+      public string UserId = Environment.OSVersion.Platform == PlatformID.Win32NT ? WindowsIdentity.GetCurrent().User?.ToString() : null;
       public Message() { }
       /// <summary>
       /// Chooses XML when the trimmed text starts with "&lt;", JSON otherwise; null or empty input
@@ -527,10 +527,9 @@ namespace RennoLix.RTX64.Utility
       // entry is used.
       foreach (var valuepair in bootLine.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)
         .Where(option => option.Contains("="))
-        .Select(option => option.ToUpper().Split(new[] { '=' }, StringSplitOptions.RemoveEmptyEntries))
+        .Select(option => option.ToUpper().Split(new[] { '=' }, StringSplitOptions.None))
         .Where(valuepair => valuepair[0] == "NUMPROC"))
       {
-        // A NUMPROC with no value after "=" has no second element and throws here.
         int.TryParse(valuepair[1], out numProcs);
         break;
       }

@@ -45,13 +45,13 @@ namespace RennoLix.RTX64.Utility
       public string UserId = Environment.OSVersion.Platform == PlatformID.Win32NT ? WindowsIdentity.GetCurrent().User?.ToString() : null;
       public Message() { }
       /// <summary>
-      /// Chooses XML when the trimmed text starts with "&lt;", JSON otherwise; null or empty input
-      /// keeps the defaults.
+      /// Chooses XML when the trimmed text starts with "&lt;", JSON otherwise; null, empty or blank
+      /// input keeps the defaults.
       /// </summary>
       public Message(string message)
       {
         string str = message?.Trim();
-        if (string.IsNullOrEmpty(message)) return;
+        if (string.IsNullOrEmpty(str)) return;
         if(str.StartsWith("<"))
         {
           // FromXML may return null when no usable Message element exists, which makes the field
@@ -421,9 +421,9 @@ namespace RennoLix.RTX64.Utility
                   try
                   {
                     string[] subkeyNames = key.GetSubKeyNames();
-                    // Ordinal string sort, so "10" sorts before "9"; the loop walks from the end
-                    // to try the highest name first.
-                    Array.Sort(subkeyNames);
+                    // Sorted by version number, so "10" comes after "9" (names that are no version
+                    // come first); the loop walks from the end to try the highest version first.
+                    subkeyNames = subkeyNames.OrderBy(n => Version.TryParse(n.Contains(".") ? n : n + ".0", out Version v) ? v : null).ThenBy(n => n).ToArray();
                     for (int i = subkeyNames.Length - 1; i >= 0; i--)
                     {
                       using (RegistryKey sdkSubkey = key.OpenSubKey(subkeyNames[i]))

@@ -130,9 +130,8 @@ namespace RennoLix.RTX64.Utility
         XDocument doc = XDocument.Parse(xmlstring);
         foreach (var element in doc.Descendants("Message"))
         {
-          var ver = element.Element("Version");
-          if (ver == null) continue;
-          XElement version = ver;
+          XElement version = element.Element("Version");
+          if (version == null) continue;
           XElement sender = element.Element("Sender");
           XElement target = element.Element("Target");
           XElement command = element.Element("Command");

@@ -8,7 +8,7 @@ using Xunit;
 namespace RennoLix.RTX64.Utility.Tests
 {
   /// <summary>
-  /// The jobs that read the registry, the environment, files and the assembly's own attributes.
+  /// The calls that read the registry, the environment, files and the assembly's own attributes.
   /// </summary>
   public class HostTests
   {

@@ -7,7 +7,7 @@ using Xunit;
 namespace RennoLix.RTX64.Utility.Tests
 {
   /// <summary>
-  /// The jobs that call RtUtility4.0.dll, run here against its stand-in in stubs/RtUtility.
+  /// The calls that go through RtUtility4.0.dll, run here against its stand-in in stubs/RtUtility.
   /// </summary>
   public class NativeTests
   {
